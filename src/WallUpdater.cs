@@ -1,0 +1,6 @@
+/// <summary>
+/// A wall piece's random material, picked as a brick's is.
+/// </summary>
+public class WallUpdater : BrickMaterial
+{
+}
