@@ -248,7 +248,7 @@ public class Host
 		var manager = Make("blocks", root.transform, Vector3.zero);
 		blocks = manager.AddComponent<LineBlockManager>();
 		blocks.offset = 20;
-		blocks.normalMax = 4;
+		blocks.normalMax = 5;
 		blocks.startlines = Block("start", Enumerable.Repeat("..........", 10).ToArray());
 		for (int x = 0; x < 10; x++)
 			Cell(blocks.startlines, '#', new Vector3(x, 0f, -1f), null, null);
@@ -261,7 +261,8 @@ public class Host
 			Block("water", "..........", "wwww=wwwww", "..........", "w=wwwwwwww", ".........."),
 			Block("pits", "..........", "...mm.pp..", ".........."),
 			Block("saw", "..........", "s.........", ".........."),
-			Block("stones", "..........", "b.........", "..........", "....t.....", ".........."),
+			Block("stones", "..........", "b.........", ".........."),
+			Block("spears", "..........", "....t.....", ".........."),
 		};
 	}
 
