@@ -298,4 +298,53 @@ public class GameTests
 		host.Frames(0.02f);
 		Assert.Equal(new Vector3(1f, 0.5f, 0f), probe.transform.position);
 	}
+	[Fact]
+	public void LaneTrackBuildsRowsCarsWaterAndTrees()
+	{
+		UnityEngine.Random.InitState(4);
+		host.Load("lanes");
+		Assert.NotNull(BlockAt(-10));
+		Assert.NotNull(BlockAt(19));
+		Assert.Null(BlockAt(20));
+		Assert.All(Enumerable.Range(-10, 11), z => Assert.Equal(LINESTYLE.GREENLINE, BlockAt(z).GetComponent<Line>()._lineStyle));
+		int obstacle = 1 << LayerMask.NameToLayer("StaticObstacle");
+		Assert.Empty(Enumerable.Range(-2, 4).SelectMany(z => Enumerable.Range(0, 10).SelectMany(x => Physics.OverlapSphere(new Vector3(x, 1f, z), 0.3f, obstacle))));
+		Run("play tap left left left tap");
+		Assert.Equal(new Vector3(1f, 0f, 1f), At);
+		Assert.Null(BlockAt(-10));
+		Assert.NotNull(BlockAt(20));
+		string printed = Run("right tap tap wait 0.5");
+		Assert.Contains("effect water", printed);
+		Assert.Null(BlockAt(-8));
+		Assert.NotNull(BlockAt(22));
+
+		var road = Enumerable.Range(-7, 30).First(z => BlockAt(z).GetComponent<Line>()._lineStyle == LINESTYLE.ROAD);
+		var car = Enumerable.Range(-10, 30).SelectMany(x => Physics.OverlapSphere(new Vector3(x, 0f, road), 0.45f, ~0)).First(c => c.GetComponent<Car>() != null).transform;
+		Vector3 from = car.position;
+		Run("wait 0.5");
+		Assert.NotEqual(from.x, car.position.x);
+		Assert.Equal(from.z, car.position.z);
+		for (int i = 0; i < 40 && car; i++)
+			host.Frames(1f);
+		Assert.False(car);
+
+		UnityEngine.Random.InitState(2);
+		host.Load("lanes");
+		Assert.Contains("sound: DEATH_NORMAL", Run("play tap tap wait 1"));
+	}
+
+	[Fact]
+	public void LaneStylesRunAtMostFiveAlike()
+	{
+		host.Load("lanes");
+		var styles = Enumerable.Range(0, 3000).Select(i => host.lanes.GetStyle(false)).ToList();
+		int run = 1, longest = 1;
+		for (int i = 1; i < styles.Count; i++)
+		{
+			run = styles[i] == styles[i - 1] ? run + 1 : 1;
+			longest = Math.Max(longest, run);
+		}
+		Assert.Equal(5, longest);
+		Assert.Equal(LINESTYLE.GREENLINE, host.lanes.GetStyle(true));
+	}
 }
