@@ -180,6 +180,14 @@ public class GameTests
 	}
 
 	[Fact]
+	public void SawSoundsOnlyNearTheCamera()
+	{
+		Blocks("saw", "saw", "saw", "saw");
+		Assert.DoesNotContain("TRAP_SAWSTART", Run("play wait 3"));
+		Assert.Contains("sound: TRAP_SAWSTART", Run("tap tap wait 5"));
+	}
+
+	[Fact]
 	public void ShopWrapsBuysAndSelects()
 	{
 		Assert.Contains("shop 1/10", Run("shop"));
