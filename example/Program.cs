@@ -167,7 +167,7 @@ public class Host
 		return box;
 	}
 
-	static T Kill<T>(GameObject go, Vector3 center, Vector3 size) where T : MonoBehaviour, new()
+	static T Trigger<T>(GameObject go, Vector3 center, Vector3 size) where T : MonoBehaviour, new()
 	{
 		Box(go, null, center, size, true);
 		return go.AddComponent<T>();
@@ -279,7 +279,7 @@ public class Host
 			for (int x = 0; x < 10; x++)
 				Cell(block, rows[r][x], new Vector3(x, 0f, r), bricks, spots);
 		var coin = Make("coin", block.transform, Vector3.zero);
-		Kill<Coin>(coin, Vector3.zero, Vector3.one * 0.5f);
+		Trigger<Coin>(coin, Vector3.zero, Vector3.one * 0.5f);
 		line.coin = coin.transform;
 		line.lineCount = rows.Length;
 		line.bricks = bricks.ToArray();
@@ -295,7 +295,7 @@ public class Host
 		if ("wm=p".IndexOf(kind) >= 0)
 		{
 			Box(cell, "Line", new Vector3(0f, -1f, 0f), Vector3.one);
-			Kill<PlayerDead>(Make("kill zone", cell.transform, Vector3.zero), new Vector3(0f, -0.65f, 0f), new Vector3(0.9f, 0.7f, 0.9f)).deadStyle =
+			Trigger<PlayerDead>(Make("kill zone", cell.transform, Vector3.zero), new Vector3(0f, -0.65f, 0f), new Vector3(0.9f, 0.7f, 0.9f)).deadStyle =
 				kind == 'm' ? DEADSTYLE.MAGMA : kind == 'p' ? DEADSTYLE.DESTROYLIKEWATER : DEADSTYLE.WATER;
 			if (kind == '=') MovingFloor(block, at);
 			return cell;
@@ -319,11 +319,11 @@ public class Host
 				break;
 			case 'f':
 				var fire = Make("fire", cell.transform, Vector3.zero);
-				Kill<PlayerDead>(fire, new Vector3(0f, 0.5f, 0f), new Vector3(0.8f, 1f, 0.8f)).deadStyle = DEADSTYLE.BURN;
+				Trigger<PlayerDead>(fire, new Vector3(0f, 0.5f, 0f), new Vector3(0.8f, 1f, 0.8f)).deadStyle = DEADSTYLE.BURN;
 				fire.AddComponent<ParticleSystem>();
 				break;
 			case 's':
-				var saw = Kill<Saw>(Make("saw", block.transform, at + Vector3.up * 0.5f), Vector3.zero, Vector3.one * 0.8f);
+				var saw = Trigger<Saw>(Make("saw", block.transform, at + Vector3.up * 0.5f), Vector3.zero, Vector3.one * 0.8f);
 				saw.sawInfo = new SawInfo { way = new[] { new Vector3(0f, 0.5f, at.z), new Vector3(9f, 0.5f, at.z) }, time = new[] { 0.5f, 0.5f }, speed = new[] { 0.5f, 0.5f } };
 				Make("blade", saw.transform, Vector3.zero).AddComponent<RotateSaw>();
 				break;
@@ -335,7 +335,7 @@ public class Host
 				balls.waitTime = 1f;
 				balls.stone = Children(block.transform, "stone", 2).Select(stone =>
 				{
-					Kill<PlayerDead>(stone, new Vector3(0f, 0.5f, 0f), Vector3.one * 0.8f).deadStyle = DEADSTYLE.DESTROY;
+					Trigger<PlayerDead>(stone, new Vector3(0f, 0.5f, 0f), Vector3.one * 0.8f).deadStyle = DEADSTYLE.DESTROY;
 					stone.AddComponent<RotateStone>();
 					return stone.transform;
 				}).ToArray();
@@ -347,7 +347,7 @@ public class Host
 				set.spears = new[] { -0.2f, 0.2f }.Select(dx =>
 				{
 					var spear = Make("spear", set.transform, new Vector3(dx, 0f, 0f));
-					Kill<PlayerDead>(spear, Vector3.zero, new Vector3(0.2f, 2f, 0.2f)).deadStyle = DEADSTYLE.DESTROY;
+					Trigger<PlayerDead>(spear, Vector3.zero, new Vector3(0.2f, 2f, 0.2f)).deadStyle = DEADSTYLE.DESTROY;
 					return spear.transform;
 				}).ToArray();
 				trap.AddComponent<SpearTrap>().spearSet = set;
@@ -378,7 +378,7 @@ public class Host
 			return b;
 		};
 		var water = brick("water", -0.3f);
-		Kill<PlayerDead>(Make("kill zone", water.transform, Vector3.zero), new Vector3(0f, -0.45f, 0f), new Vector3(0.9f, 0.7f, 0.9f)).deadStyle = DEADSTYLE.WATER;
+		Trigger<PlayerDead>(Make("kill zone", water.transform, Vector3.zero), new Vector3(0f, -0.45f, 0f), new Vector3(0.9f, 0.7f, 0.9f)).deadStyle = DEADSTYLE.WATER;
 		var db = Make("brick db", root.transform, Vector3.zero).AddComponent<BrickDB>();
 		db.bricks = new[]
 		{
@@ -393,7 +393,7 @@ public class Host
 		decos.decos = new[] { tree };
 
 		var car = Make("car", prefabs.transform, Vector3.zero);
-		Kill<PlayerDead>(car, new Vector3(0f, 0.5f, 0f), new Vector3(0.9f, 0.8f, 0.8f)).deadStyle = DEADSTYLE.DESTROY;
+		Trigger<PlayerDead>(car, new Vector3(0f, 0.5f, 0f), new Vector3(0.9f, 0.8f, 0.8f)).deadStyle = DEADSTYLE.DESTROY;
 		car.AddComponent<Car>();
 
 		var row = Make("line", prefabs.transform, Vector3.zero);
