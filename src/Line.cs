@@ -26,9 +26,8 @@ public class Line : MonoBehaviour {
 		int spawnObjCount = 0;
 		bool wayStart = true;
 
-		// The grass variant follows the parity of LineManager.lastLineIndex, not currentIdx.
-		// During LineManager.CreateNewLine that index is already one past currentIdx.
-		if (LineManager.instance.lastLineIndex%2==0) {
+		// The grass variant follows the parity of the row, so neighbouring green rows alternate.
+		if (currentIdx%2==0) {
 			wayStart = false;
 		}
 

@@ -25,8 +25,7 @@ public class LineManager : MonoBehaviour {
     List<LINESTYLE> lastStyle = new List<LINESTYLE>();
 
     void Awake() {
-        // Line reads lastLineIndex through this instance while it initialises, so Awake must run
-        // before any Line is built.
+        // GameManager reaches the lane track through this instance.
         _instance = this;
     }
 

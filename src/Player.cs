@@ -97,6 +97,12 @@ public class Player : MonoBehaviour
 		body.transform.localScale = Vector3.one;
 		body.transform.localPosition = Vector3.zero;
 		transform.localRotation = Quaternion.identity;
+		// Drops the last run's queued hops, held touch, squash and floor.
+		moveNo = false;
+		queueMove.Clear();
+		yValue.Clear();
+		targetTransform = null;
+		InitPlayerState();
 
 		CameraManager.instance.SetTarget(transform);
 		PlayerDeadParticle.instance.Init();
@@ -252,8 +258,9 @@ public class Player : MonoBehaviour
         transform.parent = null;
         moveNo = true;
         transform.eulerAngles = rotateAngle;
-        if (backMove)
+        if (rotateAngle.y == 180f)
         {
+            moveCamera = false;
         }
         else
         {
@@ -304,10 +311,9 @@ public class Player : MonoBehaviour
 
                 LayerMask lineCheckLayer = (1 << LayerMask.NameToLayer("Line"));
 
+                targetTransform = null;
                 if (Physics.Raycast(ray, out hit, 100f, lineCheckLayer))
                 {
-                    targetTransform = null;
-
                     // A change of height lengthens the hop by 0.01 s.
                     if (transform.position.y != hit.point.y)
                     {
@@ -430,7 +436,8 @@ public class Player : MonoBehaviour
         }
 
         Vector3 targetPos = transform.position;
-        targetPos.y = yValue.Dequeue();
+        // With no Line below and no stored height, the hop keeps the height it landed at.
+        targetPos.y = yValue.Count > 0 ? yValue.Dequeue() : targetPos.y;
         transform.position = targetPos;
 
         if (moveCamera)

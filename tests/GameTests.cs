@@ -95,6 +95,53 @@ public class GameTests
 		Assert.NotEqual(x, At.x, 2);
 		Assert.Equal(6f, At.z, 3);
 		Assert.Equal(GAMESTATE.PLAYGAME, host.game.state);
+		// A hop off the floor to a cell with no Line lands on that cell, and the camera follows.
+		int line = 1 << LayerMask.NameToLayer("Line");
+		Physics.OverlapSphere(new Vector3(Mathf.Round(At.x), -0.5f, 7f), 0.2f, line)[0].gameObject.SetActive(false);
+		Run("tap");
+		Assert.Equal(7f, At.z, 3);
+		Assert.Equal(At + CameraManager.instance.offset, CameraManager.instance.transform.position);
+	}
+
+	[Fact]
+	public void MovingFloorStartsBetweenItsPointsAndReachesThemAtLowFrameRates()
+	{
+		var floor = new GameObject("floor");
+		floor.SetActive(false);
+		var move = floor.AddComponent<MoveFloor>();
+		move.movePos = new[] { new GameObject("from").transform, new GameObject("to").transform };
+		move.movePos[0].position = new Vector3(1.5f, 0f, 0f);
+		// The first point has the larger x: a random start still lies anywhere between the two.
+		move.randomStart = true;
+		move.speed = 0f;
+		UnityEngine.Random.InitState(1);
+		var starts = Enumerable.Range(0, 10).Select(i => { floor.SetActive(true); floor.SetActive(false); return floor.transform.position.x; }).ToList();
+		Assert.Contains(starts, x => x < 1.4f);
+		// The default speed at 30 frames a second takes steps longer than the arrival radius.
+		move.randomStart = false;
+		move.speed = 10f;
+		Engine.step = 1f / 30f;
+		try
+		{
+			floor.SetActive(true);
+			var xs = Enumerable.Range(0, 30).Select(i => { Engine.RunFrame(); return floor.transform.position.x; }).ToList();
+			Assert.Contains(xs.Skip(8), x => x > 1f);
+		}
+		finally { Engine.step = 0.02f; }
+	}
+
+	[Fact]
+	public void ANewRunDropsTheLastRunsQueuedHopsAndSquash()
+	{
+		Blocks("fire", "fire", "fire", "fire");
+		Run("play");
+		for (int i = 0; i < 9; i++) host.Touch(0f, 0f);
+		Input.Press(new Vector3(360f, 640f, 0f));
+		Assert.Contains("effect burn", Run("wait 3"));
+		Input.Release(new Vector3(360f, 640f, 0f));
+		Run("wait 1 play");
+		Assert.Equal(new Vector3(4f, 0f, 0f), At);
+		Assert.Equal(Vector3.one, host.player.transform.localScale);
 	}
 
 	[Fact]
