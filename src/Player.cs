@@ -54,7 +54,6 @@ public class Player : MonoBehaviour
 	public Vector3 targetScale = new Vector3(1.2f, 0.6f, 1.2f);
 	public float touchScaleSpeed = 1f;
 	public SpeareDown sd;
-	bool backMove = false;
 	bool dead = false;
 	float touchScaleTime;
 	Transform targetTransform;
@@ -228,7 +227,6 @@ public class Player : MonoBehaviour
 
 	void BackMove()
 	{
-		backMove = true;
 		// 뒤로
 		queueMove.Enqueue(new Vector3(0f, 180f, 0f));
 		InitPlayerState();
@@ -266,7 +264,6 @@ public class Player : MonoBehaviour
         {
             moveCamera = true;
         }
-        backMove = false;
 
         // 장애물 앞에 있는지 확인
         Ray ray = new Ray(transform.position + Vector3.up * 1f, transform.forward);
