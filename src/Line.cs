@@ -92,15 +92,15 @@ public class Line : MonoBehaviour {
 	        GameObject pf = null;
 	        // Street bricks use variant 0 on even columns and variant 1 on odd ones, negative
 	        // columns included.
-	        bool odd = x % 2 == 0;
+	        bool even = x % 2 == 0;
 	        if ( 0 <= x && x < 10) {
-		        if(odd)
+		        if(even)
 			        pf = brickDB.GetGameBrick (BRICK.STREET, 0);
 		        else
 			        pf = brickDB.GetGameBrick (BRICK.STREET, 1);
 	        }
 	        else{
-		        if(odd)
+		        if(even)
 			        pf = brickDB.GetBgBrick (BRICK.STREET, 0);
 		        else
 			        pf = brickDB.GetBgBrick (BRICK.STREET, 1);
@@ -150,15 +150,15 @@ public class Line : MonoBehaviour {
                 GameObject prefab = carObj[Random.Range(0, carObj.Length)];
                 GameObject carInstance = Instantiate(prefab) as GameObject;
                 Car car = carInstance.GetComponent<Car>();
-                Vector3 instancePosOfLeft = basePos;
+                Vector3 instancePos = basePos;
                 if (way == 0) {
-                    instancePosOfLeft.x = -10f;
+                    instancePos.x = -10f;
                     car.Init(Vector3.right, carSpeed);
                 } else {
-                    instancePosOfLeft.x = 10f;
+                    instancePos.x = 10f;
                     car.Init(Vector3.left, carSpeed);
                 }
-                carInstance.transform.position = instancePosOfLeft;
+                carInstance.transform.position = instancePos;
             }
         }
     }

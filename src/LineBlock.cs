@@ -49,10 +49,10 @@ public class LineBlock : MonoBehaviour {
 				canpoptoair = Random.Range (0, 2) == 1;
 			}
 
-            int tryInstanceMax = 0;
+            int tryCount = 0;
             // Up to 10 random spots are tried. A spot is kept once no StaticObstacle collider lies
             // within 0.3 units of it at height 0.5.
-            for (tryInstanceMax = 0; tryInstanceMax < 10; ++tryInstanceMax) {
+            for (tryCount = 0; tryCount < 10; ++tryCount) {
                 Transform deco = null;
                 if (!canpoptoair) {
                     deco = bricks[Random.Range(0, bricks.Length)].transform;
@@ -76,7 +76,7 @@ public class LineBlock : MonoBehaviour {
                 }
             }
             // failed to setup coin
-            if(tryInstanceMax >= 10) {
+            if(tryCount >= 10) {
                 // If all 10 spots are blocked, the block shows no coin.
                 coin.gameObject.SetActive(false);
             }

@@ -107,9 +107,9 @@ public class LineBlockManager : MonoBehaviour
         // add index
         ++gameLevel;
         while (list.Count > 0) {
-            var obj = UnityEngine.Random.Range(0, list.Count);
-            listPopIndex.Add(list[obj]);
-            list.RemoveAt(obj);
+            var index = UnityEngine.Random.Range(0, list.Count);
+            listPopIndex.Add(list[index]);
+            list.RemoveAt(index);
         }
     }
 

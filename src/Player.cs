@@ -14,7 +14,7 @@ public class Player : MonoBehaviour
 	public static Player instance { get; private set; }
 	public GameObject[] playerMeshs;
 	// 이동중인가
-	bool moveNo = false;
+	bool isMoving = false;
 	// 이동 큐
 	Queue<Vector3> queueMove = new Queue<Vector3>();
 	// y값 큐
@@ -97,7 +97,7 @@ public class Player : MonoBehaviour
 		body.transform.localPosition = Vector3.zero;
 		transform.localRotation = Quaternion.identity;
 		// Drops the last run's queued hops, held touch, squash and floor.
-		moveNo = false;
+		isMoving = false;
 		queueMove.Clear();
 		yValue.Clear();
 		targetTransform = null;
@@ -200,9 +200,9 @@ public class Player : MonoBehaviour
 			ScaleProcess();
 		}
 
-		// Only one hop runs at a time. moveNo clears in OnComplete, so swipes made mid-hop wait in
+		// Only one hop runs at a time. isMoving clears in OnComplete, so swipes made mid-hop wait in
 		// the queue.
-		if (queueMove.Count > 0 && !moveNo)
+		if (queueMove.Count > 0 && !isMoving)
 		{
 			StartCoroutine(MoveTo(queueMove.Dequeue()));
 		}
@@ -254,7 +254,7 @@ public class Player : MonoBehaviour
     {
         // Starts the hop in world space, not relative to a floor.
         transform.parent = null;
-        moveNo = true;
+        isMoving = true;
         transform.eulerAngles = rotateAngle;
         if (rotateAngle.y == 180f)
         {
@@ -345,8 +345,8 @@ public class Player : MonoBehaviour
     {
         Ray ray = new Ray(origin, dir);
         RaycastHit hit;
-        LayerMask lineCheckLayer = (1 << LayerMask.NameToLayer("MoveFloor"));
-        if (Physics.Raycast(ray, out hit, 1.5f, lineCheckLayer))
+        LayerMask floorCheckLayer = (1 << LayerMask.NameToLayer("MoveFloor"));
+        if (Physics.Raycast(ray, out hit, 1.5f, floorCheckLayer))
         {
             return hit.transform;
         }
@@ -411,11 +411,11 @@ public class Player : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears moveNo so the next queued hop can start, then sets the final height.
+    /// Clears isMoving so the next queued hop can start, then sets the final height.
     /// </summary>
     void OnComplete()
     {
-        moveNo = false;
+        isMoving = false;
         RaycastHit hit;
         Ray ray = new Ray(transform.position + Vector3.up * 3f, -transform.up);
 

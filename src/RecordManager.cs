@@ -19,7 +19,7 @@ public class RecordManager : MonoBehaviour
 	/// <summary>
 	/// One unlock flag per character, so indices must be 0 to 299.
 	/// </summary>
-	ObscuredBool[] _characterIndx = new ObscuredBool[300];
+	ObscuredBool[] _characterOwned = new ObscuredBool[300];
 
 	public int bestscore {
 		get {
@@ -117,9 +117,9 @@ public class RecordManager : MonoBehaviour
 		characterIndex = ObscuredPrefs.GetInt ("characterIndex", 0);
 		tuto = ObscuredPrefs.GetBool ("tuto", false);
 		// Character 0 defaults to unlocked, so a fresh install always owns one character.
-		_characterIndx[0] = ObscuredPrefs.GetBool ("character_0", true);
+		_characterOwned[0] = ObscuredPrefs.GetBool ("character_0", true);
 		for (int x = 1; x < 300; ++x) {
-			_characterIndx[x] = ObscuredPrefs.GetBool ("character_" + x, false);
+			_characterOwned[x] = ObscuredPrefs.GetBool ("character_" + x, false);
 		}
         UpdateKey();
     }
@@ -135,11 +135,11 @@ public class RecordManager : MonoBehaviour
     }
 
 	public bool HaveCharacter(int index) {
-		return _characterIndx [index];
+		return _characterOwned [index];
 	}
 
 	public void SaveCharacter(int index) {
-		_characterIndx [index] = true;
+		_characterOwned [index] = true;
 		ObscuredPrefs.SetBool ("character_" + index, true);
 		// Stores the coin balance in the same step as the unlock.
 		ObscuredPrefs.SetInt ("coin", coin);

@@ -35,12 +35,12 @@ public class SpearSet : MonoBehaviour {
         for(int i = 0; i < spears.Length; i++)
         {
             spears[i].gameObject.SetActive(true);
-            StartCoroutine(SpearDownPcoess(spears[i]));
+            StartCoroutine(SpearDownProcess(spears[i]));
             yield return new WaitForSeconds(0.1f);
         }
     }
 
-    IEnumerator SpearDownPcoess(Transform spearTr)
+    IEnumerator SpearDownProcess(Transform spearTr)
     {
         Vector3 firstPos = spearTr.localPosition;
         firstPos.y = 0;
