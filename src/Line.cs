@@ -47,14 +47,14 @@ public class Line : MonoBehaviour {
 			}
 
             Vector3 pos = new Vector3(x, 0f, currentIdx);
-            GameObject instance = Instantiate(pf) as GameObject;
+            GameObject instance = Instantiate(pf);
             instance.transform.position = pos;
 
             if (x < 0 || x >= 10) {
                 // Columns -1 and 10, next to the playable strip, always get a tree. Other
                 // background columns get one with a 1 in 5 chance.
                 if (Random.Range(0, 5) == 0 || x == -1 || x == 10) {
-                    GameObject treeobj = Instantiate(decoDB.GetDeco(DECO.TREE)) as GameObject;
+                    GameObject treeobj = Instantiate(decoDB.GetDeco(DECO.TREE));
                     treeobj.transform.position = pos;
                     treeobj.transform.parent = instance.transform;
                 }
@@ -65,7 +65,7 @@ public class Line : MonoBehaviour {
 				if (spawnObjCount < spawnObjMax && 0 <= x && x < 10) {
 					if (Random.Range (0, 5) == 0) {
 						++spawnObjCount;
-						GameObject treeobj = Instantiate (decoDB.GetDeco (DECO.TREE)) as GameObject;
+						GameObject treeobj = Instantiate (decoDB.GetDeco (DECO.TREE));
 						treeobj.transform.position = pos;
 						treeobj.transform.parent = instance.transform;
 					}
@@ -106,7 +106,7 @@ public class Line : MonoBehaviour {
 			        pf = brickDB.GetBgBrick (BRICK.STREET, 1);
 	        }
             Vector3 pos = new Vector3(x, -0.2f, currentIdx);
-            GameObject instance = Instantiate(pf) as GameObject;
+            GameObject instance = Instantiate(pf);
             instance.transform.position = pos + (Vector3.forward * 0.1f);
             instance.transform.parent = transform;
             instance.transform.name = x + string.Empty;
@@ -130,7 +130,7 @@ public class Line : MonoBehaviour {
 					pf = brickDB.GetBgBrick (BRICK.WATER, 0);
                 }
                 Vector3 pos = new Vector3(x, -0.2f, currentIdx);
-                GameObject instance = Instantiate(pf) as GameObject;
+                GameObject instance = Instantiate(pf);
                 instance.transform.position = pos + (Vector3.forward * 0.1f);
                 instance.transform.parent = transform;
                 instance.transform.name = x + string.Empty;
@@ -148,7 +148,7 @@ public class Line : MonoBehaviour {
                 deltaTime = 0f;
                 // carObj must hold at least one prefab.
                 GameObject prefab = carObj[Random.Range(0, carObj.Length)];
-                GameObject carInstance = Instantiate(prefab) as GameObject;
+                GameObject carInstance = Instantiate(prefab);
                 Car car = carInstance.GetComponent<Car>();
                 Vector3 instancePos = basePos;
                 if (way == 0) {

@@ -119,8 +119,7 @@ public class LineBlockManager : MonoBehaviour
         // Builds at most one block per call, and only once score plus offset reaches the end of
         // the built track. With offset 20 and lastLineIndex 35, score 12 builds nothing and score
         // 15 adds a block.
-        var tmpScore = score + offset;
-        if(tmpScore < _lastLineIndex) {
+        if(score + offset < _lastLineIndex) {
             return;
         }
 

@@ -35,8 +35,7 @@ public class LineManager : MonoBehaviour {
 
     void InitLines() {
 		for (int y = lastLineIndex; y < 20; ++y) {
-			GameObject pf = lineObject;
-            GameObject go = Instantiate(pf) as GameObject;
+            GameObject go = Instantiate(lineObject);
             Line line = go.GetComponent<Line>();
             var selected = LINESTYLE.GREENLINE;
             // Rows up to 0 are always green, and their rolls are not recorded in the style
@@ -64,7 +63,7 @@ public class LineManager : MonoBehaviour {
 
     public void CreateNewLine() {
         var selected = GetStyle(false);
-		GameObject inLine = Instantiate(lineObject) as GameObject;
+		GameObject inLine = Instantiate(lineObject);
         Line line = inLine.GetComponent<Line>();
         line.Init(_lastLineIndex++, false, selected);
         queueObject.Enqueue(line);

@@ -66,8 +66,8 @@ public class Player : MonoBehaviour
 	{
 		instance = this;
 		// For example, a 1080-wide screen gives 1.5, so wideGap 1 needs more than 1.5 pixels.
-		wideDelta = (float)Screen.width / 720f;
-		verticalDelta = (float)Screen.height / 1280f;
+		wideDelta = Screen.width / 720f;
+		verticalDelta = Screen.height / 1280f;
 	}
 
 	void Start()
@@ -320,19 +320,17 @@ public class Player : MonoBehaviour
             }
         }
 
-        Vector3[] path = new Vector3[3];
-        path[0] = transform.position;
 		SoundManager.instance.PlaySFX2D(SFX.JUMP);
         // Rounding x and z keeps landings on whole cells, so 2.98 becomes 3.
         if (targetTransform == null)
         {
             targetPos.x = Mathf.Round(targetPos.x);
             targetPos.z = Mathf.Round(targetPos.z);
-            StartCoroutine(MoveProcess(path[0], targetPos, time + offJumpTime));
+            StartCoroutine(MoveProcess(transform.position, targetPos, time + offJumpTime));
         }
         else
         {
-            StartCoroutine(MoveProcess(path[0], targetTransform, time + offJumpTime));
+            StartCoroutine(MoveProcess(transform.position, targetTransform, time + offJumpTime));
         }
 
         yield return null;

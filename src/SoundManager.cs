@@ -47,8 +47,7 @@ public class SoundManager : MonoBehaviour {
             return;
 		var sfx = this.sfx [(int)clip];
         // Both methods share one rotating index.
-        var p = sfx2d[lastSfx2dIndex++];
-        p.PlayOneShot(sfx);
+        sfx2d[lastSfx2dIndex++].PlayOneShot(sfx);
         lastSfx2dIndex %= sfx2d.Length;
 	}
 
