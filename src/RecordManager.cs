@@ -118,7 +118,7 @@ public class RecordManager : MonoBehaviour
 		tuto = ObscuredPrefs.GetBool ("tuto", false);
 		// Character 0 defaults to unlocked, so a fresh install always owns one character.
 		_characterOwned[0] = ObscuredPrefs.GetBool ("character_0", true);
-		for (int x = 1; x < 300; ++x) {
+		for (int x = 1; x < _characterOwned.Length; ++x) {
 			_characterOwned[x] = ObscuredPrefs.GetBool ("character_" + x, false);
 		}
         UpdateKey();

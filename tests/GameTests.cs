@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The jobs, through the host's scenes and commands, each from empty PlayerPrefs.</summary>
+/// <summary>What the game does, through the host's scenes and commands, each from empty PlayerPrefs.</summary>
 public class GameTests
 {
 	protected Host host = new Host();
