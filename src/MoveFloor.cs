@@ -20,8 +20,8 @@ public class MoveFloor : MonoBehaviour {
 		if(randomStart) {
 			// A random start lies in the x and z box between the first two points, with y fixed at
 			// -1.25. It then heads to either of those points.
-			float calcX = Mathf.Clamp(Random.Range(movePos[0].localPosition.x , movePos[1].localPosition.x) , Mathf.Min(movePos[0].localPosition.x , movePos[1].localPosition.x) , Mathf.Max(movePos[0].localPosition.x , movePos[1].localPosition.x));
-			float calcZ = Mathf.Clamp(Random.Range(movePos[0].localPosition.z , movePos[1].localPosition.z) , Mathf.Min(movePos[0].localPosition.z , movePos[1].localPosition.z) , Mathf.Max(movePos[0].localPosition.z , movePos[1].localPosition.z));
+			float calcX = Random.Range(movePos[0].localPosition.x , movePos[1].localPosition.x);
+			float calcZ = Random.Range(movePos[0].localPosition.z , movePos[1].localPosition.z);
 			targetIndex = Random.Range(0 , 2);
 
 			transform.localPosition = new Vector3(calcX , -1.25f , calcZ);
